@@ -90,7 +90,7 @@ public static class Level
         pit.animName = "";
 
         Transform butterflies = Make("Butterflies", -12, 0, 0).transform;
-        Box(Make("ButterflyTrigger", -12, 1, 0, butterflies), 6, 2, 6, true);
+        Box(Make("ButterflyTrigger", -12, 1, 0, butterflies), 6, 2, 6, true).gameObject.AddComponent<ButterflyTrigger>();
         Butterfly("Butterfly", -12, 2, 0, butterflies, player);
         Butterfly("Butterfly2", -11, 2.5f, 1, butterflies, player);
 

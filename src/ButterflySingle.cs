@@ -97,7 +97,7 @@ public class ButterflySingle : MonoBehaviour
     /// <returns></returns>
     IEnumerator ButterflyMoveFollow()
     {
-        // This loop ends as soon as isFollowPlayer is cleared, and nothing shown restarts the
+        // This loop ends as soon as isFollowPlayer is cleared; ButterflyTrigger then restarts the
         // wander loop.
         float followPlayerTimer = Random.Range(followPlayerTimerRange[0], followPlayerTimerRange[1]);  // 跟随玩家可计算时间
         while (isFollowPlayer)

@@ -356,4 +356,36 @@ public class Jobs
         Hold(KeyCode.D, 10);
         Assert.True(Find("Leaves").GetComponent<ParticleSystem>().isPlaying);
     }
+
+    [Fact]
+    public void Butterflies()
+    {
+        Transform[] butterflies = { Find("Butterfly").transform, Find("Butterfly2").transform };
+        Step(100);
+        foreach (Transform butterfly in butterflies)
+        {
+            Assert.InRange(butterfly.position.x, -15, -9);
+            Assert.InRange(butterfly.position.y, 0.5f, 4);
+        }
+
+        Place(-6, 0, 270);
+        Hold(KeyCode.A, 20);
+        Step(150);
+        foreach (Transform butterfly in butterflies)
+        {
+            Assert.True(butterfly.GetComponent<ButterflySingle>().isFollowPlayer);
+            Assert.True(Vector3.Distance(butterfly.position, Player.position + new Vector3(0, 2, 0)) < 2);
+        }
+
+        Place(20, 0, 90);
+        Step(300);
+        foreach (Transform butterfly in butterflies)
+        {
+            Vector3 position = butterfly.position;
+            Step(100);
+            Assert.False(butterfly.GetComponent<ButterflySingle>().isFollowPlayer);
+            Assert.InRange(butterfly.position.x, -15, -9);
+            Assert.NotEqual(position, butterfly.position);
+        }
+    }
 }
