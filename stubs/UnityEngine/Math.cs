@@ -150,6 +150,7 @@ namespace UnityEngine
             Vector3 f = forward.normalized, r = Vector3.Cross(upwards, f).normalized, u = Vector3.Cross(f, r);
             if (f.magnitude == 0)
             {
+                // Unity's answer to a zero viewing vector.
                 return identity;
             }
             // The rotation whose matrix has the columns r, u and f.
