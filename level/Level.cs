@@ -107,7 +107,7 @@ public static class Level
     /// </summary>
     public static void Click(GameObject button)
     {
-        if (button.activeInHierarchy && button.GetComponent<Button>() != null && button.GetComponent<Button>().enabled)
+        if (button.activeInHierarchy && button.GetComponent<Button>() is Button clicked && clicked.enabled)
         {
             EventSystem.current.currentSelectedGameObject = button;
             uiCtrl.PauseGame();

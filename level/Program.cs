@@ -21,14 +21,15 @@ public static class Program
                 continue;
             }
             GameObject target = words.Length == 2 ? GameObject.Find(words[1]) : null;
-            bool isKey = words.Length == 2 && Enum.TryParse(words[1], out KeyCode key) && Enum.IsDefined(key) && !char.IsDigit(words[1][0]);
+            KeyCode key = default;
+            bool isKey = words.Length == 2 && Enum.TryParse(words[1], out key) && Enum.IsDefined(key) && !char.IsDigit(words[1][0]);
             if (words[0] == "hold" && isKey)
             {
-                Input.Press(Enum.Parse<KeyCode>(words[1]));
+                Input.Press(key);
             }
             else if (words[0] == "release" && isKey)
             {
-                Input.Release(Enum.Parse<KeyCode>(words[1]));
+                Input.Release(key);
             }
             else if (words[0] == "step" && words.Length == 2 && int.TryParse(words[1], out int frames) && frames >= 0)
             {
