@@ -34,9 +34,10 @@ public class Hole : MonoBehaviour
     private void OnTriggerStay(Collider other)
     {
         if (other.gameObject.tag == "Box"
-            && Vector3.Distance(thisTransform.position, boxTransform.position) < offsetDistance
+            && Vector3.Distance(thisTransform.position, other.transform.position) < offsetDistance
             && other.gameObject.GetComponent<BoxCollider>().enabled)
         {
+            boxTransform = other.transform;
             StartCoroutine(BoxIntoHole(other.gameObject));
         }
     }

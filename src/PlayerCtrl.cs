@@ -296,9 +296,6 @@ public class PlayerCtrl : MonoBehaviour
 
     IEnumerator DeadStateCtrl(Transform revivePointTransform, string animName)
     {
-        // stateInfo is read once before the trigger and never refreshed, so the wait loop below
-        // tests that snapshot, not the current animator state.
-        AnimatorStateInfo stateInfo = thisAnimator.GetCurrentAnimatorStateInfo(0);
         if (waterBool)
         {
             GetComponent<EnvParticleSystem>().waterParticleSystem.gameObject.SetActive(false);
@@ -318,7 +315,7 @@ public class PlayerCtrl : MonoBehaviour
             thisAnimator.SetTrigger(animName);
             yield return new WaitForSeconds(1f);
 
-            while (stateInfo.IsName(animName))
+            while (thisAnimator.GetCurrentAnimatorStateInfo(0).IsName(animName))
             {
                 yield return 0;
             }

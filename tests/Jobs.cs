@@ -290,7 +290,7 @@ public class Jobs
         Hold(KeyCode.D, 10);
         Assert.True(Ctrl.isDead);
         Assert.True(Player.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Dead"));
-        Step(65);
+        Step(85);
         Assert.True(Find("DeadFx").GetComponent<ParticleSystem>().isPlaying);
         Assert.False(Find("Body").activeSelf);
         Assert.False(Find("BoxTarget").activeSelf);

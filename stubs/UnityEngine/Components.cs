@@ -18,12 +18,14 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Holds the parameters; the state is the last trigger set.
+    /// Holds the parameters; the state is the last trigger set, for the 1.5 s of a placeholder
+    /// clip, then the entry state, which has no name.
     /// </summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         string lastTrigger;
+        float triggerTime;
 
         public float speed = 1;
 
@@ -31,9 +33,9 @@ namespace UnityEngine
 
         public bool GetBool(string name) => bools.TryGetValue(name, out bool value) && value;
 
-        public void SetTrigger(string name) => lastTrigger = name;
+        public void SetTrigger(string name) => (lastTrigger, triggerTime) = (name, Time.time);
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(lastTrigger);
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(Time.time - triggerTime < 1.5F ? lastTrigger : "");
 
         public override string ToString() => $"Animator: {string.Join(", ", bools.Select(b => $"{b.Key} {b.Value}"))}; trigger {lastTrigger}; speed {speed:F2}";
     }
