@@ -46,7 +46,7 @@ public class ButterflySingle : MonoBehaviour
         thisTransform = transform;
         // The trigger is expected to be the parent's first child; a butterfly with no parent
         // throws here.
-        triggerTransform = thisTransform.parent.GetChild(0).transform;
+        triggerTransform = thisTransform.parent.GetChild(0);
         playerTransform = player.transform;
         thisAnimator = GetComponent<Animator>();
         // Started by name, so it can be stopped by name; the loop also ends on its own once

@@ -76,11 +76,11 @@ public class Hole : MonoBehaviour
 
         // The box needs two children with MeshRenderer and a material with a _Light float;
         // .material makes a per-renderer copy.
-        boxObject.transform.GetChild(0).transform.GetComponent<MeshRenderer>().material.SetFloat("_Light", 0);
-        boxObject.transform.GetChild(1).transform.GetComponent<MeshRenderer>().material.SetFloat("_Light", 0);
+        boxObject.transform.GetChild(0).GetComponent<MeshRenderer>().material.SetFloat("_Light", 0);
+        boxObject.transform.GetChild(1).GetComponent<MeshRenderer>().material.SetFloat("_Light", 0);
         
         Vector3 innerTargetPos = new Vector3(0, 0.2f, 0);
-        innerTransform = boxObject.transform.GetChild(0).transform;
+        innerTransform = boxObject.transform.GetChild(0);
         while (Vector3.Distance(innerTransform.localPosition, innerTargetPos) > 0.02f)
         {
             // Uses Time.deltaTime alone, so this rise is slower than the move into the hole unless

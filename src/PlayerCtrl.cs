@@ -64,8 +64,8 @@ public class PlayerCtrl : MonoBehaviour
     {
         thisTransform   =  transform;
         thisAnimator    =  GetComponent<Animator>();
-        rayPointTransform = thisTransform.GetChild(2).transform;
-        boxTargetTransform = thisTransform.GetChild(3).transform;
+        rayPointTransform = thisTransform.GetChild(2);
+        boxTargetTransform = thisTransform.GetChild(3);
 
         seed = Random.value;
     }
@@ -107,7 +107,7 @@ public class PlayerCtrl : MonoBehaviour
                 {
                     // Boxes on a different layer from the player are pulled and boxes on the same
                     // layer are pushed; the layers act as the two colours.
-                    if (applyForceObject[0].gameObject.layer != thisTransform.gameObject.layer)
+                    if (applyForceObject[0].layer != thisTransform.gameObject.layer)
                     {
                         StartCoroutine("UseAttractiveForce");
                     }
@@ -230,15 +230,15 @@ public class PlayerCtrl : MonoBehaviour
                     partnerBoxCollider = partnerTransform.gameObject.GetComponent<BoxCollider>();
 
                     // 起始特效
-                    applyForceObject[0].transform.GetChild(0).GetComponent<MeshRenderer>().materials[0].SetFloat("_Light", 1 * 0.3f);
-                    applyForceObject[0].transform.GetChild(1).GetComponent<MeshRenderer>().materials[0].SetFloat("_Light", 1 * 0.3f);
+                    applyForceObject[0].transform.GetChild(0).GetComponent<MeshRenderer>().materials[0].SetFloat("_Light", 0.3f);
+                    applyForceObject[0].transform.GetChild(1).GetComponent<MeshRenderer>().materials[0].SetFloat("_Light", 0.3f);
 
                     // applyForceObject[1] keeps the previously aimed box so its highlight can be
                     // switched off before it is replaced.
                     if (applyForceObject[1] != null)
                     {
-                        applyForceObject[1].transform.GetChild(0).GetComponent<MeshRenderer>().materials[0].SetFloat("_Light", 1 * 0);
-                        applyForceObject[1].transform.GetChild(1).GetComponent<MeshRenderer>().materials[0].SetFloat("_Light", 1 * 0);
+                        applyForceObject[1].transform.GetChild(0).GetComponent<MeshRenderer>().materials[0].SetFloat("_Light", 0);
+                        applyForceObject[1].transform.GetChild(1).GetComponent<MeshRenderer>().materials[0].SetFloat("_Light", 0);
                     }
                     applyForceObject[1] = boxRaycastHit.collider.gameObject;
                 }
@@ -345,7 +345,7 @@ public class PlayerCtrl : MonoBehaviour
         yield return new WaitForSeconds(1.0F);
         // The camera is aimed at the revive point for one second before switching back to the
         // player.
-        mainCam.targetTransform = revivePointTransform.transform;
+        mainCam.targetTransform = revivePointTransform;
 
         yield return new WaitForSeconds(1.0F);
         mainCam.targetTransform = thisTransform;

@@ -36,7 +36,7 @@ public class Switch : MonoBehaviour
     {
         // Layer 11 drives _Translate down to 0 (switch from 1.5, plate from 12); layer 12 drives
         // it up to those values.
-        if (player.gameObject.layer == 11)
+        if (player.layer == 11)
         {
             gameObject.layer = 11;
             plateGameObject.layer = 11;
@@ -72,7 +72,7 @@ public class Switch : MonoBehaviour
                 yield return 0;
             }
         }
-        else if (player.gameObject.layer == 12)
+        else if (player.layer == 12)
         {
             gameObject.layer = 12;
             plateGameObject.layer = 12;

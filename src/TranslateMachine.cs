@@ -58,7 +58,7 @@ public class TranslateMachine : MonoBehaviour
         }
 
         player.GetComponent<Animator>().SetTrigger("Translate");
-        if (player.gameObject.layer == 12)
+        if (player.layer == 12)
         {
             float timer = 0.0F, overTimer = 5.0F;
             // timer is clamped to exactly 5 after passing it, so the loop can end with the exact
@@ -82,7 +82,7 @@ public class TranslateMachine : MonoBehaviour
             }
             player.transform.GetChild(1).GetComponent<SpriteRenderer>().material.SetFloat("_Translate", 8.0F);
         }
-        else if (player.gameObject.layer == 11)
+        else if (player.layer == 11)
         {
             float timer = 5.0F, overTimer = 0.0F;
             while (timer != overTimer)

@@ -157,7 +157,7 @@ public class UICtrl : MonoBehaviour
                 // 開場的時候特效會縮小(跟畫面相反會有重疊效果的圖片)
                 screenTranslateImageMat.SetFloat("_Scale", 5);
                 // 方形圖片的座標
-                screenTranslateImageMat.SetVector("_OffsetUV", new Vector2(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f)));
+                screenTranslateImageMat.SetVector("_OffsetUV", new Vector2(Random.Range(-0.5f, 0.5f), Random.Range(-0.5f, 0.5f)));
 
                 float pauseTimer = 1;
                 while (pauseTimer > 0)
@@ -208,12 +208,12 @@ public class UICtrl : MonoBehaviour
                 // The continue effect waits until the last button is under 10 units from zero,
                 // then runs the curve over about one second at translateSpeed[1] = 1.
                 screenTranslateImageMat.SetFloat("_Scale", 0.5f);
-                float ContinueTimer = 0.0F;
+                float continueTimer = 0.0F;
                 // 繼續遊戲按鈕變小的動畫並且出現轉換特效
                 while (Vector2.Distance(continueUIRectTransform[0].sizeDelta, targetScale2) > 1 ||
                     Vector2.Distance(continueUIRectTransform[1].sizeDelta, targetScale2) > 1 ||
                     Vector2.Distance(continueUIRectTransform[2].sizeDelta, targetScale2) > 1 ||
-                    ContinueTimer < 1)
+                    continueTimer < 1)
                 {
                     continueUIRectTransform[0].sizeDelta = Vector2.Lerp(continueUIRectTransform[0].sizeDelta, targetScale2, Time.deltaTime * continueUISpeed);
                     if (Vector2.Distance(continueUIRectTransform[0].sizeDelta, targetScale2) < 200)
@@ -226,8 +226,8 @@ public class UICtrl : MonoBehaviour
                     }
                     if (Vector2.Distance(continueUIRectTransform[2].sizeDelta, targetScale2) < 10)
                     {
-                        ContinueTimer += Time.deltaTime * translateSpeed[1];
-                        screenTranslateImageMat.SetFloat("_Scale", pauseAnimCurve.Evaluate(ContinueTimer));
+                        continueTimer += Time.deltaTime * translateSpeed[1];
+                        screenTranslateImageMat.SetFloat("_Scale", pauseAnimCurve.Evaluate(continueTimer));
                     }
                     yield return 0;
                 }

@@ -42,8 +42,6 @@ namespace UnityEngine
             }
         }
 
-        public GameObject gameObject => this;
-
         public Transform transform => (Transform)components[0];
 
         public bool activeSelf { get; private set; } = true;
