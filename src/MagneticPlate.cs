@@ -19,7 +19,7 @@ public class MagneticPlate : MonoBehaviour
     private Vector3 playerOutToDir = Vector3.zero;
 
     private float stayTimeForce = 1;
-    private float tempValue;
+    private float pushValue;
     private float accelerateDefaultValue;
 
     void Start()
@@ -60,16 +60,16 @@ public class MagneticPlate : MonoBehaviour
             {
                 // Closer players get a stronger push: walking at 2 units with stayTimeForce 1
                 // gives 6.6 - 3 = 3.6.
-                tempValue = magneticForceValue[0] * stayTimeForce - Mathf.Abs(playerOutToDirNor.x);
+                pushValue = magneticForceValue[0] * stayTimeForce - Mathf.Abs(playerOutToDirNor.x);
             } 
             else
             {
-                tempValue = magneticForceValue[1] * stayTimeForce - Mathf.Abs(playerOutToDirNor.x);
+                pushValue = magneticForceValue[1] * stayTimeForce - Mathf.Abs(playerOutToDirNor.x);
             }
 
             // Negated so the player moves away from the plate; fixedDeltaTime matches the physics
             // step that calls Stay.
-            playerOutToDir = playerOutToDirNor.normalized * Time.fixedDeltaTime * -tempValue;
+            playerOutToDir = playerOutToDirNor.normalized * Time.fixedDeltaTime * -pushValue;
 
             playerTransform.Translate(playerOutToDir, Space.World);
             

@@ -40,34 +40,34 @@ public class Switch : MonoBehaviour
         {
             gameObject.layer = 11;
             plateGameObject.layer = 11;
-            float timer1 = 1.5F, timer2 = 12F, timer3 = 0.0F;
+            float switchTimer = 1.5F, plateTimer = 12F, overTimer = 0.0F;
             // Each timer snaps to exactly 0 once at or below 0.2, so the loop ends only when both
             // have snapped and the != test can become false.
-            while (timer1 != timer3 || timer2 != timer3)
+            while (switchTimer != overTimer || plateTimer != overTimer)
             {
-                if (timer1 > 0.2F)
+                if (switchTimer > 0.2F)
                 {
-                    timer1 -= Time.deltaTime * changeColorSpeed[0];
+                    switchTimer -= Time.deltaTime * changeColorSpeed[0];
                 }
                 else
                 {
-                    timer1 = timer3;
+                    switchTimer = overTimer;
                 }
-                if (timer2 > 0.2F)
+                if (plateTimer > 0.2F)
                 {
-                    timer2 -= Time.deltaTime * changeColorSpeed[1];
+                    plateTimer -= Time.deltaTime * changeColorSpeed[1];
                 }
                 else
                 {
-                    timer2 = timer3;
+                    plateTimer = overTimer;
                 }
                 for (int i = 0; i < thisMaterials.Count; i++)
                 {
-                    thisMaterials[i].SetFloat("_Translate", timer1);
+                    thisMaterials[i].SetFloat("_Translate", switchTimer);
                 }
                 for (int i = 0; i < plateMaterials.Count; i++)
                 {
-                    plateMaterials[i].SetFloat("_Translate", timer2);
+                    plateMaterials[i].SetFloat("_Translate", plateTimer);
                 }
                 yield return 0;
             }
@@ -76,34 +76,34 @@ public class Switch : MonoBehaviour
         {
             gameObject.layer = 12;
             plateGameObject.layer = 12;
-            float timer1 = 0.0F, timer2 = 0.0F, timer3 = 1.5F, timer4 = 12F;
+            float switchTimer = 0.0F, plateTimer = 0.0F, switchOverTimer = 1.5F, plateOverTimer = 12F;
             // Each timer is clamped to its exact target after passing it, so the loop ends only
             // when both equal their targets.
-            while (timer1 != timer3 || timer2 != timer4)
+            while (switchTimer != switchOverTimer || plateTimer != plateOverTimer)
             {
-                if (timer1 < timer3)
+                if (switchTimer < switchOverTimer)
                 {
-                    timer1 += Time.deltaTime * changeColorSpeed[0];
+                    switchTimer += Time.deltaTime * changeColorSpeed[0];
                 }
                 else
                 {
-                    timer1 = timer3;
+                    switchTimer = switchOverTimer;
                 }
-                if (timer2 < timer4)
+                if (plateTimer < plateOverTimer)
                 {
-                    timer2 += Time.deltaTime * changeColorSpeed[1];
+                    plateTimer += Time.deltaTime * changeColorSpeed[1];
                 }
                 else
                 {
-                    timer2 = timer4;
+                    plateTimer = plateOverTimer;
                 }
                 for (int i = 0; i < thisMaterials.Count; i++)
                 {
-                    thisMaterials[i].SetFloat("_Translate", timer1);
+                    thisMaterials[i].SetFloat("_Translate", switchTimer);
                 }
                 for (int i = 0; i < plateMaterials.Count; i++)
                 {
-                    plateMaterials[i].SetFloat("_Translate", timer2);
+                    plateMaterials[i].SetFloat("_Translate", plateTimer);
                 }
                 yield return 0;
             }
